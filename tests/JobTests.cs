@@ -69,6 +69,16 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void BumpedShadersTurnOffAndBackOn() {
+		scene.crossSection.useBumpedShaders = false;
+		Assert.False(scene.crossSection.useBumpedShaders);
+		Assert.Equal("Diffuse/Enabled", ShaderName(Main.LayerName.QP));
+		scene.crossSection.useBumpedShaders = true;
+		Assert.True(scene.crossSection.useBumpedShaders);
+		Assert.Equal("Bumped/Enabled", ShaderName(Main.LayerName.QP));
+	}
+
+	[Fact]
 	public void DisabledGroupFallsBack() {
 		scene.crossSection.shaderGroups[0].enabled = false;
 		scene.crossSection.Disable();

@@ -9,10 +9,10 @@ public class CrossSection : MonoBehaviour {
 
 	public bool useBumpedShaders {
 		get {
-			return GetShaderGroup("Bumped").enabled;
+			return System.Array.Find(shaderGroups, g => g.name == "Bumped").enabled;
 		}
 		set {
-			GetShaderGroup("Bumped").enabled = value;
+			System.Array.Find(shaderGroups, g => g.name == "Bumped").enabled = value;
 			SetShaders(shaderMode);
 		}
 	}
