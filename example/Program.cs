@@ -12,7 +12,7 @@ while((line = Console.ReadLine()) != null) {
 }
 
 public class Scene {
-	public const string Usage = "usage: drill X Y | raster X Y | plane X Y DEG | section enable|disable|double|activate|deactivate | bumped on|off | layer NAME on|off | mode N | mouse BUTTONS DX DY WHEEL FRAMES | touch DX DY [DX2 DY2] FRAMES | ui on|off";
+	const string Usage = "usage: drill X Y | raster X Y | plane X Y DEG | section enable|disable|double|activate|deactivate | bumped on|off | layer NAME on|off | mode N | mouse BUTTONS DX DY WHEEL FRAMES | touch DX DY [DX2 DY2] FRAMES | ui on|off";
 	static readonly (Main.LayerName name, float x0, float x1, float z0, float z1, float top, float bottom)[] layers = {
 		(Main.LayerName.Water, 1, 30, -40, -21, 0, -30),
 		(Main.LayerName.QP, 1, 75, -71, -21, -30, -60),
@@ -84,7 +84,7 @@ public class Scene {
 		Player.Frame();
 	}
 
-	public CrossSection.ShaderGroup GroupOf(Main.LayerName layerName) {
+	CrossSection.ShaderGroup GroupOf(Main.LayerName layerName) {
 		return crossSection.shaderGroups[layerName == Main.LayerName.Water ? 1 : 0];
 	}
 

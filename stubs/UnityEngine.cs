@@ -71,8 +71,7 @@ namespace UnityEngine {
 	public class Component : Object {
 		public GameObject gameObject;
 		public Transform transform => gameObject.transform;
-		public Camera camera => GetComponent<Camera>();
-		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
+		public Camera camera => gameObject.GetComponent<Camera>();
 	}
 
 	public class MonoBehaviour : Component {
