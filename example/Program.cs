@@ -166,19 +166,20 @@ public class Scene {
 	}
 
 	static float F(string s) => float.Parse(s);
+	static Vector2 World(string[] a) => CoordinateConverter.ConvertXY(new Vector2(F(a[1]), F(a[2])));
 	static bool On(string s) => s switch { "on" => true, "off" => false, _ => throw new FormatException() };
 
 	public string Run(string[] a) {
 		try {
 			switch(a[0]) {
 				case "drill":
-					Drill.Profile profile = drill.GetProfile(CoordinateConverter.ConvertXY(new Vector2(F(a[1]), F(a[2]))));
+					Drill.Profile profile = drill.GetProfile(World(a));
 					if(profile.layers.Length == 0) return "no layers here";
 					return string.Join("\n", profile.layers.Select(l => $"{l.name}: z {l.z} m, thickness {l.thickness} m"));
 				case "raster":
-					return raster.GetPixel(CoordinateConverter.ConvertXY(new Vector2(F(a[1]), F(a[2])))).ToString();
+					return raster.GetPixel(World(a)).ToString();
 				case "plane":
-					Vector2 world = CoordinateConverter.ConvertXY(new Vector2(F(a[1]), F(a[2])));
+					Vector2 world = World(a);
 					Plane(new Vector3(world.x, 0, world.y), F(a[3]));
 					return $"plane at {plane.position}, normal {plane.right}";
 				case "section":

@@ -11,7 +11,7 @@ namespace UnityEngine {
 		public static List<GameObject> objects = new List<GameObject>();
 
 		public static void Frame() {
-			List<MonoBehaviour> all = objects.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+			List<MonoBehaviour> all = objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 			List<MonoBehaviour> fresh = all.Where(b => !b.started).ToList();
 			fresh.ForEach(b => { b.started = true; Call(b, "Awake"); });
 			fresh.ForEach(b => Call(b, "Start"));
