@@ -265,7 +265,6 @@ namespace UnityEngine {
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.n);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.n * d);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static float Dot(Vector3 a, Vector3 b) => N.Vector3.Dot(a.n, b.n);
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(N.Vector3.Cross(a.n, b.n));
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;

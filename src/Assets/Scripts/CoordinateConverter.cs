@@ -3,7 +3,7 @@ using UnityEngine;
 public class CoordinateConverter : MonoBehaviour {
 
 	// from lest to world units
-	public static Vector2 offsetXY = new Vector3(-73, -1345);
+	public static Vector2 offsetXY = new Vector2(-73, -1345);
 	public static float scale = 0.0002f;
 	public static float zMultiplier = 25; // z exaggeration
 	
