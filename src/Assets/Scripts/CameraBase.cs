@@ -68,8 +68,7 @@ public abstract class CameraBase : MonoBehaviour {
 				case Main.InputMode.MouseKeyboard:
 				return new Vector3(-Input.GetAxis("Mouse X"), -Input.GetAxis("Mouse Y"), 0);
 			}
-			Vector2 dp = Input.touches[0].deltaPosition;
-			return -dp * Time.deltaTime * 5f * screenSizeF;
+			return -Input.touches[0].deltaPosition * Time.deltaTime * 5f * screenSizeF;
 		}		
 	}
 

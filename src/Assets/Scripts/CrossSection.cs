@@ -98,8 +98,7 @@ public class CrossSection : MonoBehaviour {
 		Quaternion rotation = Quaternion.Inverse(transform.rotation);
 		m = Matrix4x4.TRS(Vector3.zero, rotation, Vector3.one);
 		
-		Vector3 distance = rotation * transform.position;
-		float sectionDepth = distance.x;
+		float sectionDepth = (rotation * transform.position).x;
 
 		foreach(CSObject csObject in csObjects) {
 			UpdateMaterials(GetRenderer(csObject), sectionDepth, m);
@@ -112,8 +111,7 @@ public class CrossSection : MonoBehaviour {
 			return;
 		}
 		
-		Material[] rms = r.sharedMaterials;
-		foreach(Material material in rms) {
+		foreach(Material material in r.sharedMaterials) {
 			material.SetFloat("section_depth", sectionDepth);
 			material.SetMatrix("_Rotation", m);
 		}
