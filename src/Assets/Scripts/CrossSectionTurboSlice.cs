@@ -93,9 +93,9 @@ public class CrossSectionTurboSlice : MonoBehaviour {
 		// the original object is kept in place; it is only shown when no slice exists
 		// and its center lies on the visible side of the plane.
 		
-		float ra = Vector3.Dot(sliceTarget.renderer.bounds.center - transform.position, transform.right);
+		float centerSide = Vector3.Dot(sliceTarget.renderer.bounds.center - transform.position, transform.right);
 
-		bool renderActive = sliceTarget.slice == null && ra < 0;
+		bool renderActive = sliceTarget.slice == null && centerSide < 0;
 		
 		sliceTarget.renderer.enabled = renderActive;
 		sliceTarget.activeRenderer.enabled = sliceTarget.enabled && (renderActive || sliceTarget.slice != null);

@@ -14,10 +14,10 @@ public class RasterData : MonoBehaviour {
 	}
 	
 	public Vector2 GetUV(Vector2 coords) {
-		Vector2 m1 = new Vector2(coords.x - extents.x, coords.y - extents.y);
-		Vector2 m2 = new Vector2(m1.y / extents.height, m1.x / extents.width);
-		if(flipY) m2.y = 1-m2.y;
-		return m2;
+		Vector2 offset = new Vector2(coords.x - extents.x, coords.y - extents.y);
+		Vector2 uv = new Vector2(offset.y / extents.height, offset.x / extents.width);
+		if(flipY) uv.y = 1-uv.y;
+		return uv;
 	}
 	
 	public Vector2 GetCoords(Vector2 uv) {
